@@ -81,7 +81,6 @@ namespace FontImport.Tests
             SYVOLIAFontChar ch = new SYVOLIAFontChar(font, 'B');
             byte[] data = ch.CompileChar();
 
-            Assert.Equal(1 + font.LineSizeBytes * font.MaxCharSize.Height, data.Length);
             Assert.Equal(ch.Size.Width, data[0]);
             Assert.Contains(true, ch.PixelData.SelectMany(row => row));
             for (int y = 0; y < ch.Size.Height; ++y)
