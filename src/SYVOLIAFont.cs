@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace FontImport
@@ -223,8 +224,9 @@ namespace FontImport
             strBuilder.AppendLine();
             strBuilder.AppendLine("#include \"SYVOLIA/SYVOLIA.h\"");
             strBuilder.AppendLine();
-            // Spaces become underscores, so "Arial 8 Bold" gives g_Font_Arial_8_Bold.
-            strBuilder.AppendFormat("syvolia_FontRawData    g_Font_{0}[] = ", FontName.Replace(' ','_'));
+            // Each char that a C name can't hold becomes an underscore, so "Arial 8.25 Bold" gives
+            // g_Font_Arial_8_25_Bold.
+            strBuilder.AppendFormat("syvolia_FontRawData    g_Font_{0}[] = ", Regex.Replace(FontName, "[^0-9A-Za-z_]", "_"));
             strBuilder.AppendLine();
             strBuilder.AppendLine("    {");
             string indent = new string(' ', 8);

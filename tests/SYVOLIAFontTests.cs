@@ -45,6 +45,8 @@ namespace FontImport.Tests
             int charSize = _Comment(code, "Char size");
 
             Assert.Contains("g_Font_DejaVu_Sans_10[]", code);
+            // A fractional size must not put a '.' or ',' into the C array name.
+            Assert.Contains("g_Font_DejaVu_Sans_8_25[]", new SYVOLIAFont(new Font("DejaVu Sans", 8.25f), 'A', 'A', false).CompileToCCode());
             Assert.Equal(new[] { 100, 'A', 'C', lineSize, (charSize - 1) / lineSize }, blocks[0]);
             Assert.Equal(4, blocks.Count);
             Assert.All(blocks.Skip(1), block => Assert.Equal(charSize, block.Length));
