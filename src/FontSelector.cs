@@ -9,7 +9,7 @@ namespace FontImport
     {
         #region Members & Constructors
 
-        // Arial 8 is the example of the code's comments, and its array name is a valid C name.
+        // Arial 8 is the example of the code's comments.
         private Font _windowsFont = new Font("Arial", 8);
         private SYVOLIAFont _font;
 
