@@ -258,7 +258,7 @@ namespace FontImport
         private string _ValToC(int val)
         {
             // The x2 format pads to at least two hex digits: 5 gives 0x05 and 100 gives 0x64.
-            return string.Format("0x{0}", ((int)val).ToString("x2"));
+            return string.Format("0x{0}", val.ToString("x2"));
         }
 
         public override string ToString()
