@@ -241,9 +241,9 @@ namespace FontImport
                 strBuilder.AppendLine();
                 strBuilder.Append(indent);
                 byte[] data = ch.CompileChar();
-                foreach (byte line in data)
+                foreach (byte dataByte in data)
                 {
-                    strBuilder.AppendFormat("{0}, ", _ValToC(line));
+                    strBuilder.AppendFormat("{0}, ", _ValToC(dataByte));
                 }
             }
             // Drops the ", " after the last data byte.
