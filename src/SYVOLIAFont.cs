@@ -240,8 +240,7 @@ namespace FontImport
                 strBuilder.AppendFormat("{0}/* Character Data \"{1}\" (width, {2} data bytes): */", indent, ch.Char, CharSizeBytes);
                 strBuilder.AppendLine();
                 strBuilder.Append(indent);
-                byte[] data = ch.CompileChar();
-                foreach (byte dataByte in data)
+                foreach (byte dataByte in ch.CompileChar())
                 {
                     strBuilder.AppendFormat("{0}, ", _ValToC(dataByte));
                 }
