@@ -9,7 +9,7 @@ namespace FontImport
     {
         #region Members & Constructors
 
-        // Arial 8 is the example of the code's comments.
+        // Arial is the font that the code's comments take as their example.
         private Font _windowsFont = new Font("Arial", 8);
         private SYVOLIAFont _font;
 
